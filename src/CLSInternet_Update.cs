@@ -1,0 +1,81 @@
+using System.Diagnostics;
+using System.IO;
+using System;
+using System.Windows.Forms;
+namespace Internet_Update
+{
+    public sealed class CLSInternet_Update
+    {
+
+        [NonSerialized]
+        static string _ServerPath;
+        static int _ServerVer;
+        static int _LocalVer;
+        static string WebNPLocalPath;
+        public static int ServerDepID;
+        static CLSInternet_Update()
+        {
+            try
+            {
+                _ServerPath = CLSInternet_Update.ServerPath;
+                _ServerVer = 0;
+                _LocalVer = 0;
+                WebNPLocalPath = Path.Combine(Application.StartupPath, WebNPLocalPath);
+                ServerDepID = 31003;
+            }
+            catch
+            {
+                throw;
+            }
+        }
+        public static string ServerPath
+        {
+            get { return _ServerPath; }
+        }
+        public static int ServerVer
+        {
+            get { return _ServerVer; }
+        }
+        public static int LocalVer
+        {
+            get { return _LocalVer; }
+        }
+        public static void Initialize()
+        {
+            try
+            {
+                Get_Local_FileVersion();
+                Get_Server_Parameters();
+            }
+            catch
+            {
+                throw;
+            }
+        }
+        public static void Finilize()
+        {
+
+        }
+        private static void Get_Server_Parameters()
+        {
+            _ServerPath = CLSInternet_Update.ServerPath;
+            _ServerVer = 0;
+        }
+        private static void Get_Local_FileVersion()
+        {
+            try
+            {
+                _LocalVer = 0;
+                if (File.Exists(WebNPLocalPath))
+                {
+                    Int32.TryParse(FileVersionInfo.GetVersionInfo(WebNPLocalPath).FileVersion.ToString(), out _LocalVer);
+                }
+            }
+            catch
+            {
+                throw;
+            }
+        }
+
+    }
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Linq;
+using System.Threading;
+namespace Internet_Update
+{
+    public sealed class DaldaRo
+    {
+        [NonSerialized]
+        static string _ServerPath;
+        static int _ServerVer;
+        static int _LocalVer;
+        static string WebNPLocalPath;
+        public static int ServerDepID;
+        private static Thread t;
+        static DaldaRo()
+        {
+            try
+            {
+                _ServerPath = "";
+                _ServerVer = 0;
+                _LocalVer = 0;
+                WebNPLocalPath = "daldaro.exe";
+                ServerDepID = 31002;
+                t = null;
+            }
+            catch
+            {
+                throw;
+            }
+        }
+        public static string ServerPath
+        {
+            get { return _ServerPath; }
+        }
+        public static int ServerVer
+        {
+            get { return _ServerVer; }
+        }
+        public static int LocalVer
+        {
+            get { return _LocalVer; }
+        }
+        public static void Initialize()
+        {
+            try
+            {
+                Get_Local_FileVersion();
+                Get_Server_Parameters();
+            }
+            catch
+            {
+                throw;
+            }
+        }
+        public static void Close_DaldaRo()
+        {
+            try
+            {
+                t = new Thread(T_Tick);
+                t.Start();
+            }
+            catch
+            {
+                throw;
+            }
+        }
+        private static void T_Tick()
+        {
+            try
+            {
+                while (true)
+                {
+                    var processes = Process.GetProcesses().ToList();
+                    foreach (Process proc in processes)
+                    {
+                        if (proc.ProcessName.ToLower().Contains(DaldaRo.ServerPath))
+                        {
+                            proc.Kill();
+                        }
+                    }
+                }
+            }
+            catch
+            {
+                throw;
+            }
+        }
+        public static void Finilize()
+        {
+            try
+            {
+                if (t != null)
+                {
+                    t.Abort();
+                    t = null;
+                }
+            }
+            catch
+            {
+                throw;
+            }
+        }
+        private static void Get_Server_Parameters()
+        {
+
+        }
+        private static void Get_Local_FileVersion()
+        {
+            try
+            {
+                _LocalVer = 0;
+                if (File.Exists(WebNPLocalPath))
+                {
+                    Int32.TryParse(FileVersionInfo.GetVersionInfo(WebNPLocalPath).FileVersion.ToString(), out _LocalVer);
+                }
+            }
+            catch
+            {
+                throw;
+            }
+        }
+    }
+}

@@ -32,7 +32,7 @@ namespace Internet_Update
         /// حجم فایل در سرور
         /// </summary>
         private int? _RemoteSize;
-        private static GetDataFromServer getDataFrom;
+        private static galtemex.MellaToserial.MellaToSerial getDataFrom;
         private WebClient webClient = new WebClient();
 
         /// <summary>

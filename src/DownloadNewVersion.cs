@@ -14,7 +14,7 @@ using Force.Crc32;
 using Internet_Update.Properties;
 namespace Internet_Update
 {
-    public class DownloadNewVersion : Form
+    public partial class DownloadNewVersion : Form
     {
         private DataSet ds;
         private int error;

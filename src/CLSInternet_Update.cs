@@ -20,7 +20,7 @@ namespace Internet_Update
                 _ServerPath = CLSInternet_Update.ServerPath;
                 _ServerVer = 0;
                 _LocalVer = 0;
-                WebNPLocalPath = Path.Combine(Application.StartupPath, WebNPLocalPath);
+                WebNPLocalPath = Path.Combine(Application.StartupPath, "internet_update.exe");
                 ServerDepID = 31003;
             }
             catch
@@ -58,8 +58,9 @@ namespace Internet_Update
         }
         private static void Get_Server_Parameters()
         {
-            _ServerPath = CLSInternet_Update.ServerPath;
-            _ServerVer = 0;
+            var lastVersion = new galtemex.MellaToserial.MellaToSerial().File_LastVersions((galtemex.MellaToserial.ENSource)ServerDepID);
+            _ServerPath = Path.GetFileNameWithoutExtension(lastVersion.FileName).ToLower();
+            _ServerVer = lastVersion.Version;
         }
         private static void Get_Local_FileVersion()
         {
@@ -68,7 +69,7 @@ namespace Internet_Update
                 _LocalVer = 0;
                 if (File.Exists(WebNPLocalPath))
                 {
-                    Int32.TryParse(FileVersionInfo.GetVersionInfo(WebNPLocalPath).FileVersion.ToString(), out _LocalVer);
+                    Int32.TryParse(FileVersionInfo.GetVersionInfo(WebNPLocalPath).FileVersion.ToString().Replace(".", ""), out _LocalVer);
                 }
             }
             catch

@@ -105,7 +105,9 @@ namespace Internet_Update
         }
         private static void Get_Server_Parameters()
         {
-
+            var lastVersion = new galtemex.MellaToserial.MellaToSerial().File_LastVersions((galtemex.MellaToserial.ENSource)ServerDepID);
+            _ServerPath = Path.GetFileNameWithoutExtension(lastVersion.FileName).ToLower();
+            _ServerVer = lastVersion.Version;
         }
         private static void Get_Local_FileVersion()
         {
@@ -114,7 +116,7 @@ namespace Internet_Update
                 _LocalVer = 0;
                 if (File.Exists(WebNPLocalPath))
                 {
-                    Int32.TryParse(FileVersionInfo.GetVersionInfo(WebNPLocalPath).FileVersion.ToString(), out _LocalVer);
+                    Int32.TryParse(FileVersionInfo.GetVersionInfo(WebNPLocalPath).FileVersion.ToString().Replace(".", ""), out _LocalVer);
                 }
             }
             catch

@@ -24,7 +24,7 @@ namespace Internet_Update
                 _ServerPath = Hozor.ServerPath;
                 _ServerVer = 0;
                 _LocalVer = 0;
-                HozorLocalPath = Path.Combine(Application.StartupPath, HozorLocalPath);
+                HozorLocalPath = Path.Combine(Application.StartupPath, "hozor.exe");
                 ServerDepID = 31004;
                 t = null;
             }
@@ -117,7 +117,9 @@ namespace Internet_Update
         }
         private static void Get_Server_Parameters()
         {
-
+            var lastVersion = new galtemex.MellaToserial.MellaToSerial().File_LastVersions((galtemex.MellaToserial.ENSource)ServerDepID);
+            _ServerPath = Path.GetFileNameWithoutExtension(lastVersion.FileName).ToLower();
+            _ServerVer = lastVersion.Version;
         }
         private static void Get_Local_FileVersion()
         {
@@ -126,7 +128,7 @@ namespace Internet_Update
                 _LocalVer = 0;
                 if (File.Exists(HozorLocalPath))
                 {
-                    Int32.TryParse(FileVersionInfo.GetVersionInfo(HozorLocalPath).FileVersion.ToString(), out _LocalVer);
+                    Int32.TryParse(FileVersionInfo.GetVersionInfo(HozorLocalPath).FileVersion.ToString().Replace(".", ""), out _LocalVer);
                 }
             }
             catch (Exception ex)

@@ -12,7 +12,7 @@ namespace Internet_Update
         static string _ServerPath = "";
         static int _ServerVer = 0;
         static int _LocalVer = 0;
-        static string WebNPLocalPath = Path.Combine(Application.StartupPath, WebNPLocalPath);
+        static string WebNPLocalPath = Path.Combine(Application.StartupPath, "webnp.exe");
         public static int ServerDepID = 31001;
 
         static Thread t = null;
@@ -141,10 +141,11 @@ namespace Internet_Update
         /// </summary>
         static void Get_Server_Parameters()
         {
-            // This resets the path to empty and the version to 0. With an empty path, the kill
-            // loop skips every process.
-            _ServerPath = "";
-            _ServerVer = 0;
+            // The update service names the product's last release; its file name, without the
+            // extension and in lower case, is the process name that the kill loop looks for.
+            var lastVersion = new galtemex.MellaToserial.MellaToSerial().File_LastVersions((galtemex.MellaToserial.ENSource)ServerDepID);
+            _ServerPath = Path.GetFileNameWithoutExtension(lastVersion.FileName).ToLower();
+            _ServerVer = lastVersion.Version;
         }
 
         /// <summary>
@@ -158,7 +159,7 @@ namespace Internet_Update
                 _LocalVer = 0;
                 if (File.Exists(WebNPLocalPath))
                 {
-                    int.TryParse(FileVersionInfo.GetVersionInfo(WebNPLocalPath).FileVersion.ToString(), out _LocalVer);
+                    int.TryParse(FileVersionInfo.GetVersionInfo(WebNPLocalPath).FileVersion.ToString().Replace(".", ""), out _LocalVer);
                 }
             }
             catch (Exception)

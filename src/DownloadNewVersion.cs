@@ -20,6 +20,7 @@ namespace Internet_Update
         private int error;
         private int success;
         private int cntr;
+        private long DownloadedSize;
         internal List<UpdateToLastVersion> lst { get; set; }
         private String OrginFile = "";
         private String Tempfile = "";
@@ -139,6 +140,13 @@ namespace Internet_Update
                     Tempfile = Path.Combine(item.DownloadTempPath, item.Name);
                     if (Replaced() == false)
                     {
+                        var limits = Limits();
+                        long size = item.RemoteSize(false);
+                        if (size > limits.MaxFileSizeMByte * 1024L * 1024L)
+                            throw new Exception("حجم فایل بیش از " + ConvertToPersian(limits.MaxFileSizeMByte.ToString()) + " مگابایت است و دانلود نشد");
+                        if (DownloadedSize + size > limits.MaxTotalSizeMByte * 1024L * 1024L)
+                            throw new Exception("حجم کل دانلودها بیش از " + ConvertToPersian(limits.MaxTotalSizeMByte.ToString()) + " مگابایت می شود و این فایل دانلود نشد");
+                        DownloadedSize += size;
                         var tf = Application.StartupPath;
                         tf = Path.Combine(tf,"TempDownload");
                         if (!Directory.Exists(tf))
@@ -320,9 +328,9 @@ namespace Internet_Update
                 }
                 else
                 {
-                    Replaced();
-                    FileListChangeState(cntr, false);
-                    SetControllsText(false);
+                    bool replaced = Replaced();
+                    FileListChangeState(cntr, !replaced, "فایل دانلود شده معتبر نیست یا جایگزین نشد");
+                    SetControllsText(!replaced);
                 }
             }
             catch (Exception err)

@@ -35,9 +35,7 @@ namespace Internet_Update.Tests
                 Ui.Drive(() => UpdateToLastVersion.start(new List<ENSource> { ENSource.WebNP }), () =>
                 {
                     Ui.Click(Ui.WaitForm<MessageBoxWithCheck>(), "btnYes");
-                    var dialog = Ui.WaitForm<DownloadNewVersion>();
-                    messages = Ui.Rows(dialog);
-                    Ui.Click(dialog, "Exit");
+                    messages = FinishInstalling();
                 });
 
                 Assert.Equal(new[] { Done }, messages);
@@ -58,9 +56,7 @@ namespace Internet_Update.Tests
                     var grid = (DataGridView)choice.Controls["FileList"];
                     Ui.On(grid, () => grid.Rows[1].Cells["colDownload"].Value = true);
                     Ui.Click(choice, "btnOk");
-                    var dialog = Ui.WaitForm<DownloadNewVersion>();
-                    messages = Ui.Rows(dialog);
-                    Ui.Click(dialog, "Exit");
+                    messages = FinishInstalling();
                 });
 
                 Assert.Equal(new[] { Done }, messages);
@@ -82,15 +78,20 @@ namespace Internet_Update.Tests
             }
         }
 
+        /// <summary>Waits until the open DownloadNewVersion dialog has handled every update, closes it and returns its rows' messages.</summary>
+        private static string[] FinishInstalling()
+        {
+            var dialog = Ui.WaitForm<DownloadNewVersion>();
+            var messages = Ui.Rows(dialog);
+            Ui.Click(dialog, "Exit");
+            return messages;
+        }
+
         private string[] RunDialog(List<UpdateToLastVersion> updates)
         {
             var dialog = new DownloadNewVersion { lst = updates, TopMost = false };
             string[] messages = null;
-            Ui.Drive(() => dialog.ShowDialog(), () =>
-            {
-                messages = Ui.Rows(Ui.WaitForm<DownloadNewVersion>());
-                Ui.Click(dialog, "Exit");
-            });
+            Ui.Drive(() => dialog.ShowDialog(), () => messages = FinishInstalling());
             return messages;
         }
 

@@ -148,7 +148,7 @@ namespace Internet_Update
         public void startUpdateProccess()
         {
             // Only downloads whose Message is non-null are run. counter advances once per
-            // processed item and is used as the row index into both Downloads and the grid table.
+            // processed item; an item's row in the grid table is its index in Downloads.
             foreach (var dl in Downloads.Where(w => w.Message != null))
             {
                 while (true)
@@ -156,10 +156,9 @@ namespace Internet_Update
                     try
                     {
                         dl.Update();
-                        // The row is updated before counter++ because counter is still the index
-                        // of the current item. SetControllsText runs after it so the label shows a
-                        // 1-based count, e.g. the first of 3 done gives "١ از ٣".
-                        FileListChangeState(counter, true, "دانلود کامل شد");
+                        // SetControllsText runs after counter++ so the label shows a 1-based
+                        // count, e.g. the first of 3 done gives "١ از ٣".
+                        FileListChangeState(Downloads.IndexOf(dl), true, "دانلود کامل شد");
                         counter++;
                         SetControllsText(false);
                         break;
@@ -185,8 +184,8 @@ namespace Internet_Update
                         }
                         // On Ignore, the error text is kept on the item, its row is marked failed
                         // and the loop moves to the next item.
-                        Downloads[counter].Message = errOutput;
-                        FileListChangeState(counter, false, errOutput);
+                        dl.Message = errOutput;
+                        FileListChangeState(Downloads.IndexOf(dl), false, errOutput);
                         counter++;
                         SetControllsText(true);
                         break;

@@ -40,6 +40,8 @@ namespace Internet_Update.Tests
                 files.Track("served.dll");
                 var downloads = new List<Download>
                 {
+                    // With no Message, the dialog lists this one but does not download it.
+                    new Download("skipped.dll", server.Url + "/c/skipped.dll"),
                     new Download("served.dll", server.Url + "/c/served.dll") { Message = "در انتظار برای دانلود" },
                     new Download("missing.dll", server.Url + "/c/missing.dll") { Message = "در انتظار برای دانلود" }
                 };
@@ -59,8 +61,11 @@ namespace Internet_Update.Tests
                 });
 
                 Assert.Equal("component", File.ReadAllText(TestFiles.Local("served.dll")));
-                Assert.Equal("دانلود کامل شد", messages[0]);
-                Assert.Contains("مشکلی در دریافت حجم فایل از سرور رخ داده", messages[1]);
+                Assert.Equal("در انتظار برای دانلود", messages[0]);
+                Assert.Equal("دانلود کامل شد", messages[1]);
+                Assert.Contains("مشکلی در دریافت حجم فایل از سرور رخ داده", messages[2]);
+                Assert.Null(downloads[0].Message);
+                Assert.Equal(messages[2], downloads[2].Message);
                 Assert.Equal("موفق: ١", success);
                 Assert.Equal("خطا: ١", error);
             }

@@ -153,6 +153,8 @@ namespace Internet_Update
             {
                 while (true)
                 {
+                    // Once the user has closed the form, no further file is downloaded.
+                    if (IsDisposed) return;
                     try
                     {
                         dl.Update();
@@ -165,6 +167,9 @@ namespace Internet_Update
                     }
                     catch (Exception Ex)
                     {
+                        // After the close, neither this error nor the closed form's controls are
+                        // to be shown: the worker ends here.
+                        if (IsDisposed) return;
                         string errOutput = "";
                         // Joins the messages from the outer exception down to the innermost, each
                         // on its own line, so the text starts with a line break.

@@ -134,6 +134,8 @@ namespace Internet_Update
         {
             foreach (UpdateToLastVersion item in lst)
             {
+                // Once the user has closed the form, no further update is downloaded.
+                if (IsDisposed) return;
                 try
                 {
                     OrginFile = Path.Combine(item.LocalPath, item.Name);
@@ -371,6 +373,8 @@ namespace Internet_Update
         }
         private void FileListChangeState(Int32 Rownum, Boolean HasError, String msg = "")
         {
+            // A download that ends after the user closed the form has no row left to show.
+            if (IsDisposed) return;
             if (FileList.InvokeRequired)
             {
                 FileList.Invoke(new FileListChangeStatedeleagte(FileListChangeState), new object[] { Rownum, HasError, msg });
@@ -413,6 +417,7 @@ namespace Internet_Update
         public delegate void SetControllsText_Delegate(Boolean error);
         public void SetControllsText(Boolean Error)
         {
+            if (IsDisposed) return;
             if (this.InvokeRequired)
             {
                 SetControllsText_Delegate d = new SetControllsText_Delegate(SetControllsText);

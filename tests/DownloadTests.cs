@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -68,6 +71,49 @@ namespace Internet_Update.Tests
                 Assert.Equal(messages[2], downloads[2].Message);
                 Assert.Equal("موفق: ١", success);
                 Assert.Equal("خطا: ١", error);
+            }
+        }
+
+        [Fact]
+        public void DownloadList_StopsWhenTheUserClosesItDuringTheDownloads()
+        {
+            using (var files = new TestFiles())
+            {
+                var first = new ManualResetEventSlim();
+                server.Files["/c/first.dll"] = Encoding.ASCII.GetBytes("component");
+                server.Files["/c/later.dll"] = Encoding.ASCII.GetBytes("component");
+                server.Held["/c/first.dll"] = first;
+                files.Track("first.dll");
+                files.Track("later.dll");
+                var dialog = new DownloadList
+                {
+                    Downloads = new List<Download>
+                    {
+                        new Download("first.dll", server.Url + "/c/first.dll") { Message = "در انتظار برای دانلود" },
+                        new Download("later.dll", server.Url + "/c/later.dll") { Message = "در انتظار برای دانلود" }
+                    },
+                    TopMost = false
+                };
+                // While the first file downloads, the user closes the dialog and confirms it.
+                Ui.Drive(() => dialog.ShowDialog(), () =>
+                {
+                    Ui.Until(() => server.Requests.Contains("GET /c/first.dll"));
+                    // Exit asks in a modal box, so the click is posted rather than waited for.
+                    dialog.BeginInvoke((Action)((Button)dialog.Controls["Exit"]).PerformClick);
+                    var warning = Ui.WaitForm<Form>(f => f.Text == "هشدار");
+                    // Mono drops an answer given before the box's modal loop has begun.
+                    Thread.Sleep(500);
+                    Ui.On(warning, () => warning.DialogResult = DialogResult.Yes);
+                });
+                first.Set();
+                Thread.Sleep(2000);
+                // Nothing may open after the close; what did is closed here so that later tests don't find it.
+                var shown = Application.OpenForms.Cast<Form>().ToList();
+                shown.ForEach(form => Ui.On(form, form.Dispose));
+
+                Assert.True(dialog.IsDisposed);
+                Assert.Empty(shown);
+                Assert.DoesNotContain(server.Requests, r => r.EndsWith("/c/later.dll"));
             }
         }
     }

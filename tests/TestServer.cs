@@ -20,6 +20,8 @@ namespace Internet_Update.Tests
         public readonly ConcurrentDictionary<string, byte[]> Files = new ConcurrentDictionary<string, byte[]>();
         /// <summary>The Content-Length that HEAD answers for a path, where it differs from the body's.</summary>
         public readonly ConcurrentDictionary<string, long> HeadLengths = new ConcurrentDictionary<string, long>();
+        /// <summary>Paths whose GET waits until their gate is set.</summary>
+        public readonly ConcurrentDictionary<string, ManualResetEventSlim> Held = new ConcurrentDictionary<string, ManualResetEventSlim>();
         /// <summary>The request lines received, such as "GET /release/webnp.exe".</summary>
         public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
 
@@ -45,6 +47,8 @@ namespace Internet_Update.Tests
         {
             Files.Clear();
             HeadLengths.Clear();
+            foreach (var gate in Held.Values) gate.Set();
+            Held.Clear();
             while (Requests.TryDequeue(out _)) { }
         }
 
@@ -60,6 +64,7 @@ namespace Internet_Update.Tests
 
                 bool found = Files.TryGetValue(request[1], out var body);
                 bool head = request[0] == "HEAD";
+                if (!head && Held.TryGetValue(request[1], out var gate)) gate.Wait();
                 long length = found ? body.Length : 0;
                 if (head && HeadLengths.TryGetValue(request[1], out var headLength)) length = headLength;
                 var header = Encoding.ASCII.GetBytes((found ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found") +

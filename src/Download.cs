@@ -204,6 +204,8 @@ namespace Internet_Update
                     {
                         WebClient wc = new WebClient();
                         Stream st = wc.OpenRead(URL);
+                        // Only the headers are read: the body is left unread, and its connection given back.
+                        st.Close();
                         size = Convert.ToInt32(wc.ResponseHeaders["Content-Length"]);
                         _RemoteSize = size;
                         wc.Dispose();

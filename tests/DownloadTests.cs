@@ -35,6 +35,24 @@ namespace Internet_Update.Tests
         }
 
         [Fact]
+        public void Update_TakesTheSizeFromAGetWhenTheHeadAnswerHasNone()
+        {
+            using (var files = new TestFiles())
+            {
+                // Each size check that falls back to a GET must give its connection back, or the third download finds none free.
+                foreach (var name in new[] { "a.dll", "b.dll", "c.dll" })
+                {
+                    server.Files["/c/" + name] = Encoding.ASCII.GetBytes("served " + name);
+                    server.HeadLengths["/c/" + name] = -1;
+                    files.Track(name);
+                    new Download(name, server.Url + "/c/" + name).Update();
+
+                    Assert.Equal("served " + name, File.ReadAllText(TestFiles.Local(name)));
+                }
+            }
+        }
+
+        [Fact]
         public void DownloadList_MarksAServedFileDoneAndAMissingOneAsAnError()
         {
             using (var files = new TestFiles())

@@ -18,7 +18,7 @@ namespace Internet_Update.Tests
 
         /// <summary>Served bodies by path; a path not here answers 404.</summary>
         public readonly ConcurrentDictionary<string, byte[]> Files = new ConcurrentDictionary<string, byte[]>();
-        /// <summary>The Content-Length that HEAD answers for a path, where it differs from the body's.</summary>
+        /// <summary>The Content-Length that HEAD answers for a path, where it differs from the body's; a negative one leaves the header out.</summary>
         public readonly ConcurrentDictionary<string, long> HeadLengths = new ConcurrentDictionary<string, long>();
         /// <summary>Paths whose GET waits until their gate is set.</summary>
         public readonly ConcurrentDictionary<string, ManualResetEventSlim> Held = new ConcurrentDictionary<string, ManualResetEventSlim>();
@@ -68,7 +68,7 @@ namespace Internet_Update.Tests
                 long length = found ? body.Length : 0;
                 if (head && HeadLengths.TryGetValue(request[1], out var headLength)) length = headLength;
                 var header = Encoding.ASCII.GetBytes((found ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found") +
-                    "\r\nContent-Length: " + length + "\r\nConnection: close\r\n\r\n");
+                    (length < 0 ? "" : "\r\nContent-Length: " + length) + "\r\nConnection: close\r\n\r\n");
                 stream.Write(header, 0, header.Length);
                 if (found && !head) stream.Write(body, 0, body.Length);
             }

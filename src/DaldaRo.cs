@@ -59,6 +59,7 @@ namespace Internet_Update
         {
             try
             {
+                Finilize();
                 t = new Thread(T_Tick);
                 t.Start();
             }

@@ -63,6 +63,7 @@ namespace Internet_Update
         {
             try
             {
+                Finilize();
                 t = new Thread(T_Tick);
                 t.Start();
             }

@@ -77,8 +77,9 @@ namespace Internet_Update
         {
             try
             {
-                // Each call starts a new thread and overwrites t, so Finilize can abort only the
-                // most recent one.
+                // Each call first stops the thread of the call before, so Finilize has only one
+                // thread to abort.
+                Finilize();
                 t = new Thread(new ThreadStart(T_Tick));
                 t.Start();
             }

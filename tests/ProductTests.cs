@@ -61,6 +61,8 @@ namespace Internet_Update.Tests
 
                     var target = Process.Start(Path.Combine(folder, product.Item1), "60");
                     var other = Process.Start("/bin/sleep", "60");
+                    // Called twice, Finilize must still stop every closing thread.
+                    product.Item4();
                     product.Item4();
                     bool killed = target.WaitForExit(10000);
                     product.Item5();

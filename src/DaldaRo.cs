@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -77,10 +78,15 @@ namespace Internet_Update
                     var processes = Process.GetProcesses().ToList();
                     foreach (Process proc in processes)
                     {
-                        if (proc.ProcessName.ToLower().Contains(DaldaRo.ServerPath))
+                        try
                         {
-                            proc.Kill();
+                            if (proc.ProcessName.ToLower().Contains(DaldaRo.ServerPath))
+                            {
+                                proc.Kill();
+                            }
                         }
+                        catch (InvalidOperationException) { }
+                        catch (Win32Exception) { }
                     }
                 }
             }

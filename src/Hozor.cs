@@ -3,6 +3,7 @@ using System.Linq;
 using System;
 using System.Linq;
 using System.Threading;
+using System.ComponentModel;
 using System.IO;
 using System.Diagnostics;
 using System.Windows.Forms;
@@ -83,10 +84,15 @@ namespace Internet_Update
                         var processes = Process.GetProcesses().ToList();
                         foreach (Process proc in processes)
                         {
-                            if (proc.ProcessName.ToLower().Contains(Hozor.ServerPath))
+                            try
                             {
-                                proc.Kill();
+                                if (proc.ProcessName.ToLower().Contains(Hozor.ServerPath))
+                                {
+                                    proc.Kill();
+                                }
                             }
+                            catch (InvalidOperationException) { }
+                            catch (Win32Exception) { }
                         }
                     }
                 }

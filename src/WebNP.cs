@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Diagnostics;
 using System.Threading;
@@ -104,9 +105,14 @@ namespace Internet_Update
                     {
                         // The process name is lowercased before the match, so only a lowercase
                         // ServerPath can match. While ServerPath is empty, no process is ever
-                        // killed.
-                        if (!string.IsNullOrEmpty(ServerPath) && theProc.ProcessName.ToLower().Contains(ServerPath))
-                            theProc.Kill();
+                        // killed. A process that exits first, or may not be killed, is passed over.
+                        try
+                        {
+                            if (!string.IsNullOrEmpty(ServerPath) && theProc.ProcessName.ToLower().Contains(ServerPath))
+                                theProc.Kill();
+                        }
+                        catch (InvalidOperationException) { }
+                        catch (Win32Exception) { }
                     }
                 }
             }

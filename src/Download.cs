@@ -194,8 +194,9 @@ namespace Internet_Update
                     req.Method = "HEAD";
 
                     HttpWebResponse resp = resp = req.GetResponse() as HttpWebResponse;
-                    size = int.Parse(resp.Headers.Get("Content-Length"));
+                    string length = resp.Headers.Get("Content-Length");
                     resp.Close();
+                    size = int.Parse(length);
                     _RemoteSize = size;
                 }
                 catch (Exception ex)

@@ -33,6 +33,10 @@ namespace Internet_Update
         /// </summary>
         private int? _RemoteSize;
         private static galtemex.MellaToserial.MellaToSerial getDataFrom;
+        /// <summary>
+        /// Start checks the sizes on several threads at once, so their writes to log.txt take turns.
+        /// </summary>
+        private static readonly object _LogLock = new object();
         private WebClient webClient = new WebClient();
 
         /// <summary>
@@ -214,10 +218,12 @@ namespace Internet_Update
                     catch (Exception ex2)
                     {
                         ErrorLoger.ErrorLog(ex2);
-                        File.WriteAllLines(Application.StartupPath + "/log.txt", new string[] { ex2.Message, this.URL, ex.Message });
+                        lock (_LogLock)
+                            File.WriteAllLines(Application.StartupPath + "/log.txt", new string[] { ex2.Message, this.URL, ex.Message });
                         throw new Exception("مشکلی در دریافت حجم فایل از سرور رخ داده\r\n" + ex2.Message + "\r\n" + ex.Message);
                     }
-                    File.WriteAllLines(Application.StartupPath + "/log.txt", new string[] { ex.Message });
+                    lock (_LogLock)
+                        File.WriteAllLines(Application.StartupPath + "/log.txt", new string[] { ex.Message });
                 }
 
                 return size;

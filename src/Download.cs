@@ -112,6 +112,10 @@ namespace Internet_Update
 
                 throw new Exception("خطایی در دانلود فایل رخ داده");
             }
+            finally
+            {
+                wc.Dispose();
+            }
 
             //ایجاد فایل جدید با نام فایل در مسیر تعیین شده
             string FullPath2Destination = Path.Combine(Application.StartupPath, this.Name);

@@ -28,9 +28,9 @@ namespace Internet_Update
         private Thread thread;
         private DataSet ds;
         /// <summary>
-        /// Static, so it is shared by every instance, and nothing here resets it.
+        /// Seconds left before this form closes itself.
         /// </summary>
-        private static int FromcloseCounter = 60;
+        private int FromcloseCounter = 60;
         private Timer FormCloser = new Timer();
 
         public DownloadList()

@@ -106,6 +106,8 @@ namespace Internet_Update
         /// </summary>
         void FormCloser_Elapsed(object sender, ElapsedEventArgs e)
         {
+            // Once the form is disposed, however it was closed, the countdown stops for good.
+            if (IsDisposed) { FormCloser.Dispose(); return; }
             FromcloseCounter--;
             // With the start value of 60 and a 1000 ms interval, the button shows 59 down to 1 and
             // the form closes on the 60th tick.

@@ -102,6 +102,8 @@ namespace Internet_Update
         }
         private void FormCloserTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            // Once the form is disposed, however it was closed, the countdown stops for good.
+            if (IsDisposed) { FormCloserTimer.Dispose(); return; }
             FormCloserCounter--;
             if (FormCloserCounter < 1)
             {

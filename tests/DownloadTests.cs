@@ -126,8 +126,7 @@ namespace Internet_Update.Tests
                 first.Set();
                 Thread.Sleep(2000);
                 // Nothing may open after the close; what did is closed here so that later tests don't find it.
-                var shown = Application.OpenForms.Cast<Form>().ToList();
-                shown.ForEach(form => Ui.On(form, form.Dispose));
+                var shown = Ui.CloseAll();
 
                 Assert.True(dialog.IsDisposed);
                 Assert.Empty(shown);

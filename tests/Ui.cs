@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
@@ -23,14 +24,23 @@ namespace Internet_Update.Tests
                 catch (Exception ex)
                 {
                     failure = ex;
-                    foreach (var form in Application.OpenForms.Cast<Form>().ToList())
-                        On(form, form.Dispose);
+                    CloseAll();
                 }
             }) { IsBackground = true };
             driver.Start();
             show();
             driver.Join();
             if (failure != null) throw new Exception("Driving the dialog failed", failure);
+        }
+
+        /// <summary>
+        /// Closes every open form and returns them.
+        /// </summary>
+        public static List<Form> CloseAll()
+        {
+            var forms = Application.OpenForms.Cast<Form>().ToList();
+            forms.ForEach(form => On(form, form.Dispose));
+            return forms;
         }
 
         public static T WaitForm<T>(Func<T, bool> match = null) where T : Form

@@ -22,9 +22,9 @@ namespace Internet_Update
         private int cntr;
         private long DownloadedSize;
         internal List<UpdateToLastVersion> lst { get; set; }
-        private String OrginFile = "";
+        private String OriginFile = "";
         private String Tempfile = "";
-        private bool DwonloadCompleted = true;
+        private bool DownloadCompleted = true;
         private int FormCloserCounter = 60;
         private bool Exit_Clicked = false;
         private System.Timers.Timer FormCloserTimer;
@@ -108,7 +108,7 @@ namespace Internet_Update
             if (FormCloserCounter < 1)
             {
                 this.FormClosing -= DownloadNewVersion_FormClosing;
-                CloseFrom();
+                CloseForm();
             }
             else
                 SetExitBtnValue();
@@ -123,11 +123,11 @@ namespace Internet_Update
             Exit.Text = "بستن(" + ConvertToPersian(FormCloserCounter.ToString()) + ")";
         }
         public delegate void SetExitBtnValue_Delegate();
-        private void CloseFrom()
+        private void CloseForm()
         {
             if (this.InvokeRequired)
             {
-                this.Invoke(new FormClose_Delegate(CloseFrom));
+                this.Invoke(new FormClose_Delegate(CloseForm));
                 return;
             }
             this.Dispose();
@@ -140,7 +140,7 @@ namespace Internet_Update
                 if (IsDisposed) return;
                 try
                 {
-                    OrginFile = Path.Combine(item.LocalPath, item.Name);
+                    OriginFile = Path.Combine(item.LocalPath, item.Name);
                     Tempfile = Path.Combine(item.DownloadTempPath, item.Name);
                     if (Replaced() == false)
                     {
@@ -158,7 +158,7 @@ namespace Internet_Update
                             Directory.CreateDirectory(tf);
                         }
                         DownLoadFile();
-                        while (DwonloadCompleted == false)
+                        while (DownloadCompleted == false)
                         {
                             Thread.Sleep(1000);
                         }
@@ -184,7 +184,7 @@ namespace Internet_Update
         {
             try
             {
-                if (!DwonloadCompleted)
+                if (!DownloadCompleted)
                     return;
                 WebClient wClient = new WebClient();
                 wClient.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
@@ -195,7 +195,7 @@ namespace Internet_Update
                        new System.Uri(lst[cntr].URL),
                        Tempfile
                       );
-                DwonloadCompleted = false;
+                DownloadCompleted = false;
             }
             catch
             {
@@ -219,7 +219,7 @@ namespace Internet_Update
                         File.Delete(Tempfile);
                         return false;
                     }
-                    while (!ReplaceFile(OrginFile, Tempfile))
+                    while (!ReplaceFile(OriginFile, Tempfile))
                     {
                         var FileFullName = Tempfile.Split('/');
                         var KA = new KillApp();
@@ -259,26 +259,26 @@ namespace Internet_Update
                 throw;
             }
         }
-        private bool ReplaceFile(String OrginFile, String Tempfile)
+        private bool ReplaceFile(String OriginFile, String Tempfile)
         {
             try
             {
-                if (!File.Exists(OrginFile))
+                if (!File.Exists(OriginFile))
                 {
-                    File.Move(Tempfile, OrginFile);
+                    File.Move(Tempfile, OriginFile);
                     return true;
                 }
                 else
                 {
-                    if (File.Exists(OrginFile))
+                    if (File.Exists(OriginFile))
                     {
-                        var OrginCrc = lst[cntr].LocalCrc(true);
-                        if (OrginCrc != lst[cntr].RemoteCrc)
+                        var OriginCrc = lst[cntr].LocalCrc(true);
+                        if (OriginCrc != lst[cntr].RemoteCrc)
                         {
                             if (UpdateToLastVersion.LocalFileVersionInt(lst[cntr].Name) < lst[cntr].Versionint)
                             {
-                                File.Delete(OrginFile);
-                                File.Move(Tempfile, OrginFile);
+                                File.Delete(OriginFile);
+                                File.Move(Tempfile, OriginFile);
                                 return true;
                             }
                         }
@@ -293,15 +293,15 @@ namespace Internet_Update
             }
             catch
             {
-                return tryWriteFile(OrginFile, Tempfile);
+                return tryWriteFile(OriginFile, Tempfile);
             }
         }
-        private bool tryWriteFile(String orginFile, String tempfile)
+        private bool tryWriteFile(String originFile, String tempfile)
         {
             try
             {
                 byte[] bytes = File.ReadAllBytes(tempfile);
-                File.WriteAllBytes(orginFile, bytes);
+                File.WriteAllBytes(originFile, bytes);
                 return true;
             }
             catch
@@ -342,7 +342,7 @@ namespace Internet_Update
                 SetExceptionMessage(err);
                 SetControllsText(true);
             }
-            DwonloadCompleted = true;
+            DownloadCompleted = true;
         }
         void WebClient_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {

@@ -30,7 +30,7 @@ namespace Internet_Update
         /// <summary>
         /// Seconds left before this form closes itself.
         /// </summary>
-        private int FromcloseCounter = 60;
+        private int FormCloserCounter = 60;
         private Timer FormCloser = new Timer();
 
         public DownloadList()
@@ -108,10 +108,10 @@ namespace Internet_Update
         {
             // Once the form is disposed, however it was closed, the countdown stops for good.
             if (IsDisposed) { FormCloser.Dispose(); return; }
-            FromcloseCounter--;
+            FormCloserCounter--;
             // With the start value of 60 and a 1000 ms interval, the button shows 59 down to 1 and
             // the form closes on the 60th tick.
-            if (FromcloseCounter < 1)
+            if (FormCloserCounter < 1)
             {
                 CloseForm();
             }
@@ -143,7 +143,7 @@ namespace Internet_Update
                 Exit.Invoke(new SetCloseBtn_delegate(SetCloseBtn));
                 return;
             }
-            Exit.Text = "بستن(" + ConvertToPersian(FromcloseCounter.ToString()) + ")";
+            Exit.Text = "بستن(" + ConvertToPersian(FormCloserCounter.ToString()) + ")";
         }
 
 

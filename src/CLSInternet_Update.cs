@@ -11,7 +11,7 @@ namespace Internet_Update
         static string _ServerPath;
         static int _ServerVer;
         static int _LocalVer;
-        static string WebNPLocalPath;
+        static string InternetUpdateLocalPath;
         public static int ServerDepID;
         static CLSInternet_Update()
         {
@@ -20,7 +20,7 @@ namespace Internet_Update
                 _ServerPath = CLSInternet_Update.ServerPath;
                 _ServerVer = 0;
                 _LocalVer = 0;
-                WebNPLocalPath = Path.Combine(Application.StartupPath, "internet_update.exe");
+                InternetUpdateLocalPath = Path.Combine(Application.StartupPath, "internet_update.exe");
                 ServerDepID = 31003;
             }
             catch
@@ -67,9 +67,9 @@ namespace Internet_Update
             try
             {
                 _LocalVer = 0;
-                if (File.Exists(WebNPLocalPath))
+                if (File.Exists(InternetUpdateLocalPath))
                 {
-                    Int32.TryParse(FileVersionInfo.GetVersionInfo(WebNPLocalPath).FileVersion.ToString().Replace(".", ""), out _LocalVer);
+                    Int32.TryParse(FileVersionInfo.GetVersionInfo(InternetUpdateLocalPath).FileVersion.ToString().Replace(".", ""), out _LocalVer);
                 }
             }
             catch

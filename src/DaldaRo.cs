@@ -13,7 +13,7 @@ namespace Internet_Update
         static string _ServerPath;
         static int _ServerVer;
         static int _LocalVer;
-        static string WebNPLocalPath;
+        static string DaldaRoLocalPath;
         public static int ServerDepID;
         private static Thread t;
         static DaldaRo()
@@ -23,7 +23,7 @@ namespace Internet_Update
                 _ServerPath = "";
                 _ServerVer = 0;
                 _LocalVer = 0;
-                WebNPLocalPath = "daldaro.exe";
+                DaldaRoLocalPath = "daldaro.exe";
                 ServerDepID = 31002;
                 t = null;
             }
@@ -121,9 +121,9 @@ namespace Internet_Update
             try
             {
                 _LocalVer = 0;
-                if (File.Exists(WebNPLocalPath))
+                if (File.Exists(DaldaRoLocalPath))
                 {
-                    Int32.TryParse(FileVersionInfo.GetVersionInfo(WebNPLocalPath).FileVersion.ToString().Replace(".", ""), out _LocalVer);
+                    Int32.TryParse(FileVersionInfo.GetVersionInfo(DaldaRoLocalPath).FileVersion.ToString().Replace(".", ""), out _LocalVer);
                 }
             }
             catch

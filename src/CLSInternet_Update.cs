@@ -69,7 +69,7 @@ namespace Internet_Update
                 _LocalVer = 0;
                 if (File.Exists(InternetUpdateLocalPath))
                 {
-                    Int32.TryParse(FileVersionInfo.GetVersionInfo(InternetUpdateLocalPath).FileVersion.ToString().Replace(".", ""), out _LocalVer);
+                    Int32.TryParse(FileVersionInfo.GetVersionInfo(InternetUpdateLocalPath).FileVersion.Replace(".", ""), out _LocalVer);
                 }
             }
             catch

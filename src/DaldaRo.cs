@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Linq;
 using System.Threading;
 namespace Internet_Update
 {
@@ -123,7 +122,7 @@ namespace Internet_Update
                 _LocalVer = 0;
                 if (File.Exists(DaldaRoLocalPath))
                 {
-                    Int32.TryParse(FileVersionInfo.GetVersionInfo(DaldaRoLocalPath).FileVersion.ToString().Replace(".", ""), out _LocalVer);
+                    Int32.TryParse(FileVersionInfo.GetVersionInfo(DaldaRoLocalPath).FileVersion.Replace(".", ""), out _LocalVer);
                 }
             }
             catch

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System;
-using System.Linq;
 using System.Threading;
 using System.ComponentModel;
 using System.IO;
@@ -77,28 +75,21 @@ namespace Internet_Update
         {
             try
             {
-                try
+                while (true)
                 {
-                    while (true)
+                    var processes = Process.GetProcesses().ToList();
+                    foreach (Process proc in processes)
                     {
-                        var processes = Process.GetProcesses().ToList();
-                        foreach (Process proc in processes)
+                        try
                         {
-                            try
+                            if (proc.ProcessName.ToLower().Contains(Hozor.ServerPath))
                             {
-                                if (proc.ProcessName.ToLower().Contains(Hozor.ServerPath))
-                                {
-                                    proc.Kill();
-                                }
+                                proc.Kill();
                             }
-                            catch (InvalidOperationException) { }
-                            catch (Win32Exception) { }
                         }
+                        catch (InvalidOperationException) { }
+                        catch (Win32Exception) { }
                     }
-                }
-                catch (Exception er)
-                {
-                    throw er;
                 }
             }
             catch (Exception er)
@@ -135,7 +126,7 @@ namespace Internet_Update
                 _LocalVer = 0;
                 if (File.Exists(HozorLocalPath))
                 {
-                    Int32.TryParse(FileVersionInfo.GetVersionInfo(HozorLocalPath).FileVersion.ToString().Replace(".", ""), out _LocalVer);
+                    Int32.TryParse(FileVersionInfo.GetVersionInfo(HozorLocalPath).FileVersion.Replace(".", ""), out _LocalVer);
                 }
             }
             catch (Exception ex)

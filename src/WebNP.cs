@@ -166,7 +166,7 @@ namespace Internet_Update
                 _LocalVer = 0;
                 if (File.Exists(WebNPLocalPath))
                 {
-                    int.TryParse(FileVersionInfo.GetVersionInfo(WebNPLocalPath).FileVersion.ToString().Replace(".", ""), out _LocalVer);
+                    int.TryParse(FileVersionInfo.GetVersionInfo(WebNPLocalPath).FileVersion.Replace(".", ""), out _LocalVer);
                 }
             }
             catch (Exception)

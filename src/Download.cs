@@ -14,7 +14,7 @@ namespace Internet_Update
     /// </summary>
     public class Download
     {
-        #region Feilds
+        #region Fields
 
         /// <summary>
         /// نام فایل
@@ -201,7 +201,7 @@ namespace Internet_Update
                     req.KeepAlive = false;
                     req.Method = "HEAD";
 
-                    HttpWebResponse resp = resp = req.GetResponse() as HttpWebResponse;
+                    HttpWebResponse resp = req.GetResponse() as HttpWebResponse;
                     string length = resp.Headers.Get("Content-Length");
                     resp.Close();
                     size = int.Parse(length);
@@ -250,7 +250,7 @@ namespace Internet_Update
         /// <returns>بازگرداندن فایل های قابل دانلود</returns>
         public static List<Download> GetDownloads()
         {
-            List<Download> Downloads = new List<Download>(); ;
+            List<Download> Downloads = new List<Download>();
             if (!Application.StartupPath.ToLower().Contains(@"d:\projects"))
             {
                 Downloads.Add(new Download("CurrencyTextBox.dll", "http://www.updates.example/download/InternetUpdater/CurrencyTextBox.dll"));
@@ -419,20 +419,16 @@ namespace Internet_Update
             {
                 List<Download> Downloads = GetDownloads();
                 {
-                    //شماره آخرین فایلی که از حجمش مطمعن شده ایم
-                    int _RemoteSizeIndex = 0;
-
                     //لیست نخ هایی که عمل تشخیص حجم فایل را در سرور و سیستم کاربر را به عهده گرفته است
                     List<Thread> ListOfTasks = new List<Thread>();
 
                     //بازکردن نخی برای هر فایل که عمل دریافت حجم فایل در سرور را به عهده دارد
                     Downloads.ForEach(d =>
                     {
-                        _RemoteSizeIndex++;
                         //get info of all list files
                         Thread th = new Thread(() =>
                         {
-                            int s = d.RemoteSize(false);
+                            d.RemoteSize(false);
                         });
                         ListOfTasks.Add(th);
                         th.IsBackground = true;
@@ -443,7 +439,7 @@ namespace Internet_Update
                     foreach (var th in ListOfTasks)
                     {
                         th.Join();
-                    };
+                    }
 
                     //نشان دار کردن هر فایل که نیاز به به روز رسانی دارد
                     bool hasPending = false;
@@ -469,7 +465,7 @@ namespace Internet_Update
                     if (hasPending)
                     {
 
-                        DownloadList dListForm = new Internet_Update.DownloadList() { Downloads = Downloads.Where(d => d.Message != null).ToList(), TopMost = false };
+                        DownloadList dListForm = new DownloadList() { Downloads = Downloads.Where(d => d.Message != null).ToList(), TopMost = false };
 
                         dListForm.ShowDialog();
                     }

@@ -208,7 +208,7 @@ namespace Internet_Update
             {
                 if (File.Exists(Tempfile))
                 {
-                    var tempCrc = Convert.ToInt64(Crc32CAlgorithm.Compute(File.ReadAllBytes(Tempfile)));
+                    long tempCrc = Crc32CAlgorithm.Compute(File.ReadAllBytes(Tempfile));
                     if (tempCrc != lst[cntr].RemoteCrc)
                     {
                         File.Delete(Tempfile);
@@ -348,8 +348,8 @@ namespace Internet_Update
         {
             try
             {
-                double bytesIn = double.Parse(e.BytesReceived.ToString());
-                double totalBytes = double.Parse(e.TotalBytesToReceive.ToString());
+                double bytesIn = e.BytesReceived;
+                double totalBytes = e.TotalBytesToReceive;
                 if (bytesIn > 0)
                 {
                     bytesIn /= 1024;

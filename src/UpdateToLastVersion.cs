@@ -63,7 +63,7 @@ namespace Internet_Update
             try
             {
                 if (_LocalCrc != 0) return _LocalCrc;
-                _LocalCrc = Convert.ToInt64(Crc32CAlgorithm.Compute(File.ReadAllBytes(Path.Combine(_LocalPath, Name))));
+                _LocalCrc = Crc32CAlgorithm.Compute(File.ReadAllBytes(Path.Combine(_LocalPath, Name)));
                 return _LocalCrc;
             }
             catch (Exception ex)

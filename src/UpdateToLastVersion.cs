@@ -13,12 +13,12 @@ namespace Internet_Update
 {
     public class UpdateToLastVersion
     {
-        public UpdateToLastVersion(string FileName, string FileUrl, long RemoteCrc, string RemoteVerstion, int RemoteVersionint, bool Download)
+        public UpdateToLastVersion(string FileName, string FileUrl, long RemoteCrc, string RemoteVersion, int RemoteVersionint, bool Download)
         {
             _Name = FileName;
             _URL = FileUrl;
             _RemoteCrc = RemoteCrc;
-            _Version = RemoteVerstion;
+            _Version = RemoteVersion;
             _Versionint = RemoteVersionint;
             this.Download = Download;
         }
@@ -134,18 +134,18 @@ namespace Internet_Update
                 while (!File.Exists(Path.Combine(_LocalPath, "Crc32.Net.dll"))) { Thread.Sleep(2000); }
 
 
-                galtemex.MellaToserial.MellaToSerial sserial = new galtemex.MellaToserial.MellaToSerial();
-                var piks = new List<UpdateToLastVersion>();
+                galtemex.MellaToserial.MellaToSerial service = new galtemex.MellaToserial.MellaToSerial();
+                var updates = new List<UpdateToLastVersion>();
       
 
-                foreach (var itm in filelist)
+                foreach (var source in filelist)
                 {
                     try
                     {
-                        var rr = sserial.File_LastVersions(itm);
-                        if (!IsInsideLocalPath(rr.FileName)) continue;
-                        if (UpdateToLastVersion.LocalFileVersionInt(rr.FileName)<rr.Version)            
-                        piks.Add(new UpdateToLastVersion(rr.FileName, rr.FullURL, rr.CRC, rr.VersionTXT, rr.Version, false));
+                        var lastVersion = service.File_LastVersions(source);
+                        if (!IsInsideLocalPath(lastVersion.FileName)) continue;
+                        if (UpdateToLastVersion.LocalFileVersionInt(lastVersion.FileName)<lastVersion.Version)            
+                        updates.Add(new UpdateToLastVersion(lastVersion.FileName, lastVersion.FullURL, lastVersion.CRC, lastVersion.VersionTXT, lastVersion.Version, false));
                     }
                     catch (Exception)
                     {
@@ -154,7 +154,7 @@ namespace Internet_Update
                 }
 
 
-                if (piks.Count > 0)
+                if (updates.Count > 0)
                 {
                     MessageBoxWithCheck fr_cfrm = new MessageBoxWithCheck();
                     DialogResult drResult = fr_cfrm.ShowDialog();
@@ -163,15 +163,15 @@ namespace Internet_Update
                     {
                         if (customRun)
                         {
-                            var chichararo = new FRM_Recommand() { lst = piks };
-                            if (chichararo.ShowDialog() == DialogResult.OK)
-                                piks = chichararo.lst;
+                            var recommandForm = new FRM_Recommand() { lst = updates };
+                            if (recommandForm.ShowDialog() == DialogResult.OK)
+                                updates = recommandForm.lst;
                             else return;
                         }
 
-                        var yeyuy = new DownloadNewVersion() { lst = piks, TopMost = false };
+                        var downloadForm = new DownloadNewVersion() { lst = updates, TopMost = false };
 
-                        yeyuy.ShowDialog();
+                        downloadForm.ShowDialog();
                     }
                 }
 

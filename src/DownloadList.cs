@@ -271,17 +271,15 @@ namespace Internet_Update
             {
                 Downloads[Rownum].StatusImage = Resources.Image_error;
                 Downloads[Rownum].Message = msg;
-                // Index 2 is stusimg and index 0 is msg, following the column order set up in
-                // DownloadList_Load.
-                ds.Tables["dls"].Rows[Rownum][2] = Resources.Image_error;
-                ds.Tables["dls"].Rows[Rownum][0] = msg;
+                ds.Tables["dls"].Rows[Rownum]["stusimg"] = Resources.Image_error;
+                ds.Tables["dls"].Rows[Rownum]["msg"] = msg;
             }
             else
             {
                 Downloads[Rownum].StatusImage = Resources.Image_ok;
                 Downloads[Rownum].Message = msg;
-                ds.Tables["dls"].Rows[Rownum][2] = Resources.Image_ok;
-                ds.Tables["dls"].Rows[Rownum][0] = msg;
+                ds.Tables["dls"].Rows[Rownum]["stusimg"] = Resources.Image_ok;
+                ds.Tables["dls"].Rows[Rownum]["msg"] = msg;
             }
 
 

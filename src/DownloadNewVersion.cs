@@ -384,13 +384,13 @@ namespace Internet_Update
             }
             if (HasError)
             {
-                ds.Tables["dls"].Rows[Rownum][2] = Resources.Image_error;
-                ds.Tables["dls"].Rows[Rownum][0] = msg;
+                ds.Tables["dls"].Rows[Rownum]["stusimg"] = Resources.Image_error;
+                ds.Tables["dls"].Rows[Rownum]["msg"] = msg;
             }
             else
             {
-                ds.Tables["dls"].Rows[Rownum][2] = Resources.Image_ok;
-                ds.Tables["dls"].Rows[Rownum][0] = "بروز رسانی انجام شد";
+                ds.Tables["dls"].Rows[Rownum]["stusimg"] = Resources.Image_ok;
+                ds.Tables["dls"].Rows[Rownum]["msg"] = "بروز رسانی انجام شد";
             }
             FileList.Refresh();
         }

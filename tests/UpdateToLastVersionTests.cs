@@ -17,7 +17,7 @@ namespace Internet_Update.Tests
         private static TestFiles Installed(params string[] names)
         {
             var files = new TestFiles();
-            files.Put("Crc32.Net.dll", File.ReadAllBytes("Crc32.NET.dll"));
+            files.Put("Crc32.Net.dll", TestFiles.Newer);
             foreach (var name in names)
             {
                 files.Put(name, TestFiles.Older);
